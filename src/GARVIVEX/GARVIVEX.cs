@@ -201,13 +201,13 @@ namespace GARVIVEX
 
             DateTime curTime = DateTime.Now;
             date = "DATE ";
-            date += curTime.Month.ToString();
-            date += curTime.Day.ToString();
+            date += curTime.Month.ToString("00");
+            date += curTime.Day.ToString("00");
             date += "\n\r";
 
             time = "TIME ";
-            time += curTime.Hour.ToString();
-            time += curTime.Minute.ToString();
+            time += curTime.Hour.ToString("00");
+            time += curTime.Minute.ToString("00");
             time += "\n\r";
 
             number = "NMBR ";
@@ -219,7 +219,7 @@ namespace GARVIVEX
 
             if (listViewPhone.Items.Count > MaxListviewItems)
             {
-                listViewPhone.Items[1].Remove();
+                listViewPhone.Items[0].Remove();
             }
 
             serialPort.Write("RING\n\r");

@@ -24,6 +24,7 @@ namespace GARVIVEX
             frm = new FormMain();
             
             Application.Run(frm);
+            notifyIcon.Dispose();
         }
 
         private static ContextMenuStrip GetContextMenu()
@@ -59,6 +60,7 @@ namespace GARVIVEX
 
         private static void Exit_Click(object sender, System.EventArgs e)
         {
+            frm.Close();
             Application.Exit();
         }        
     }
