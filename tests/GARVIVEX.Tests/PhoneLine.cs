@@ -7,7 +7,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Xunit;
 
 namespace GARVIVEX.Tests
 {
@@ -19,7 +18,6 @@ namespace GARVIVEX.Tests
         static readonly string events = Path.Combine(folder, "events");
         readonly Process socat;
         readonly FileStream serial;
-        FormMain form;
 
         static PhoneLine()
         {
@@ -47,12 +45,12 @@ namespace GARVIVEX.Tests
         // Starts the caller list window as Program does, and gives its list.
         public ListView Start()
         {
-            form = new FormMain();
-            form.Show();
-            return (ListView)form.Controls[0];
+            Form = new FormMain();
+            Form.Show();
+            return (ListView)Form.Controls[0];
         }
 
-        public FormMain Form => form;
+        public FormMain Form { get; private set; }
 
         public void Send(string line)
         {
@@ -92,7 +90,7 @@ namespace GARVIVEX.Tests
 
         public void Dispose()
         {
-            form?.Close();
+            Form?.Close();
             serial.Dispose();
             socat.Kill();
         }
