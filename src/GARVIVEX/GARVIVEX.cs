@@ -195,22 +195,18 @@ namespace GARVIVEX
 
         void OnCallerID(string nmbr)
         {
-            string date = "";
-            string time = "";
-            string number = ""; 
-
             DateTime curTime = DateTime.Now;
-            date = "DATE ";
+            string date = "DATE ";
             date += curTime.Month.ToString("00");
             date += curTime.Day.ToString("00");
             date += "\n\r";
 
-            time = "TIME ";
+            string time = "TIME ";
             time += curTime.Hour.ToString("00");
             time += curTime.Minute.ToString("00");
             time += "\n\r";
 
-            number = "NMBR ";
+            string number = "NMBR ";
             number += nmbr;
             number += "\n\r";
 
@@ -230,11 +226,8 @@ namespace GARVIVEX
 
         void OnDeviceMsg(IntPtr wParam, IntPtr Lparam)
         {
-            Int32 nCode = 0;
-            Int32 nLine = 0;
-
-            nCode = wParam.ToInt32() % 65536;
-            nLine = wParam.ToInt32() / 65536;
+            Int32 nCode = wParam.ToInt32() % 65536;
+            Int32 nLine = wParam.ToInt32() / 65536;
             switch (nCode)
             {
                 case MCU_BACKDISABLE:
@@ -249,7 +242,7 @@ namespace GARVIVEX
                     StringBuilder szNumberStrBuffer = new StringBuilder(128);
                     StringBuilder szTimeStrBuffer = new StringBuilder(128);
                     StringBuilder szNameStrBuffer = new StringBuilder(128);
-                    Int32 nRet = AD101_GetCallerID(nLine, szNumberStrBuffer, szNameStrBuffer, szTimeStrBuffer);
+                    AD101_GetCallerID(nLine, szNumberStrBuffer, szNameStrBuffer, szTimeStrBuffer);
 
                     OnCallerID(szNumberStrBuffer.ToString());
                     break;
@@ -337,9 +330,7 @@ namespace GARVIVEX
 
         protected override void DefWndProc(ref System.Windows.Forms.Message m)
         {
-            Int32 nMsg = m.Msg;
-
-            switch (nMsg)
+            switch (m.Msg)
             {
                 case WM_USBLINEMSG:
                     OnDeviceMsg(m.WParam, m.LParam);
