@@ -34,8 +34,7 @@ namespace GARVIVEX
             menu.Items.Add("Hide", null, Hide_Click);
             menu.Items.Add("Settings", null, Settings_Click);
 
-            ToolStripSeparator separator = new ToolStripSeparator();
-            menu.Items.Add(separator);
+            menu.Items.Add(new ToolStripSeparator());
 
             menu.Items.Add("Exit", null, Exit_Click);
 
@@ -54,8 +53,7 @@ namespace GARVIVEX
 
         private static void Settings_Click(object sender, EventArgs e)
         {
-            FormConfig frm = new FormConfig();
-            frm.Show();
+            new FormConfig().Show();
         }
 
         private static void Exit_Click(object sender, System.EventArgs e)
